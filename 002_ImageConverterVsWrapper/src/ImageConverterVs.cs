@@ -1,0 +1,232 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+using PDFWrapper;
+
+
+namespace ImageConverterVsWrapper
+{
+	public class ImageConverterVs : IDisposable
+	{
+		private bool _bPDFEnableZipCompression;
+
+		private double _iPDFScale;
+
+		private int _iPDFStartPage;
+
+		private int _iPDFEndPage;
+
+		private string _strPDFPassword;
+
+		private string _strPDFCreator;
+
+		private string _strPDFProducer;
+
+		private string _strPDFAuthor;
+
+		private string _strPDFTitle;
+
+		private string _strPDFSubject;
+
+		private string _strPDFKeywords;
+
+		private readonly e _image;
+
+		/// <summary>
+		/// The key is not kept in this object; both get and set pass straight through to _image.
+		/// </summary>
+		public unsafe int LicenseKey
+		{
+			get
+			{
+				return Module1.ig(_image.op_MemberSelection());
+			}
+			set
+			{
+				Module1.ie(_image.op_MemberSelection(), value);
+			}
+		}
+
+		public int PDFStartPage
+		{
+			get
+			{
+				return _iPDFStartPage;
+			}
+			set
+			{
+				_iPDFStartPage = value;
+			}
+		}
+
+		public int PDFEndPage
+		{
+			get
+			{
+				return _iPDFEndPage;
+			}
+			set
+			{
+				_iPDFEndPage = value;
+			}
+		}
+
+		public double PDFScale
+		{
+			get
+			{
+				return _iPDFScale;
+			}
+			set
+			{
+				_iPDFScale = value;
+			}
+		}
+
+		public string PDFPassword
+		{
+			get
+			{
+				return _strPDFPassword;
+			}
+			set
+			{
+				_strPDFPassword = value;
+			}
+		}
+
+		public string PDFKeywords
+		{
+			get
+			{
+				return _strPDFKeywords;
+			}
+			set
+			{
+				_strPDFKeywords = value;
+			}
+		}
+
+		public string PDFSubject
+		{
+			get
+			{
+				return _strPDFSubject;
+			}
+			set
+			{
+				_strPDFSubject = value;
+			}
+		}
+
+		public string PDFTitle
+		{
+			get
+			{
+				return _strPDFTitle;
+			}
+			set
+			{
+				_strPDFTitle = value;
+			}
+		}
+
+		public string PDFAuthor
+		{
+			get
+			{
+				return _strPDFAuthor;
+			}
+			set
+			{
+				_strPDFAuthor = value;
+			}
+		}
+
+		public string PDFProducer
+		{
+			get
+			{
+				return _strPDFProducer;
+			}
+			set
+			{
+				_strPDFProducer = value;
+			}
+		}
+
+		public string PDFCreator
+		{
+			get
+			{
+				return _strPDFCreator;
+			}
+			set
+			{
+				_strPDFCreator = value;
+			}
+		}
+
+		public bool PDFEnableZipCompression
+		{
+			// The bool crosses the native boundary as one byte.
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				return _bPDFEnableZipCompression;
+			}
+			[param: MarshalAs(UnmanagedType.U1)]
+			set
+			{
+				_bPDFEnableZipCompression = value;
+			}
+		}
+
+		public int GetPDFTotalPages(string strPDFfileName)
+		{
+			// A new wrapper is opened for every call and closed before returning, so no document
+			// stays open between calls.
+			DocumentWrapper documentWrapper = new DocumentWrapper();
+			documentWrapper.open(strPDFfileName);
+			// Read the count before close, because the wrapper is closed right after and nothing
+			// is read from it past this point.
+			int pageCount = documentWrapper.PageCount;
+			documentWrapper.close();
+			return pageCount;
+		}
+
+		/// <summary>
+		/// Clears only what _image has collected; the PDF settings fields keep their values.
+		/// </summary>
+		public unsafe void ClearAllText()
+		{
+			Module1.ij(_image.op_MemberSelection());
+		}
+
+		public unsafe void ClearAllImage()
+		{
+			Module1.ii(_image.op_MemberSelection());
+		}
+
+		public void jh()
+		{
+		}
+
+		[HandleProcessCorruptedStateExceptions]
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			// _image is released only on an explicit Dispose; with disposing false nothing is
+			// touched.
+			if (disposing)
+			{
+				((IDisposable)_image).Dispose();
+			}
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}
