@@ -1,0 +1,10 @@
+#!/bin/bash
+# Builds the site and serves it at http://127.0.0.1:8080/Default.aspx (fastcgi-mono-server4 behind nginx) until Ctrl-C.
+# "./start.sh test" runs every test against it instead, then stops it.
+cd "$(dirname "$0")" && dotnet build 001_WebApplication1/src/WebApplication1 || exit 1
+site=$PWD/001_WebApplication1/src/WebApplication1
+trap 'kill $(jobs -p) 2>/dev/null' EXIT
+fastcgi-mono-server4 "/applications=/:$site" /socket=tcp:127.0.0.1:9000 &
+nginx -p "$site/" -c "$PWD/001_WebApplication1/nginx.conf" -e stderr -g "daemon off;" &
+until (exec 3<>/dev/tcp/127.0.0.1/9000) 2>/dev/null; do sleep 1; done
+if [ "$1" = test ]; then dotnet test tests; else wait; fi
