@@ -85,7 +85,7 @@ internal static class Module1
 				lstArgs = Directory.GetFiles(strTempDir).OrderBy(s => s).ToList();
 			}
 			// Colour overlays stay in colour on a grey picture.
-			lstArgs.AddRange(new[] { "-type", "TrueColor" });
+			lstArgs.AddRange(new[] { "-type", "TrueColorAlpha" });
 			if (iWidth > 0)
 				lstArgs.AddRange(new[] { "-resize", iWidth + "x" + iHeight + "!" });
 			foreach (string strDraw in image.lstText.Concat(image.lstImage))
