@@ -1,6 +1,5 @@
 #!/bin/bash
-# Builds the site and serves it at http://127.0.0.1:8080/Default.aspx (fastcgi-mono-server4 behind nginx) until Ctrl-C.
-# "./start.sh test" runs every test against it instead, then stops it.
+# Serves the site until Ctrl-C; "./start.sh test" runs the tests against it, then stops it.
 cd "$(dirname "$0")" && dotnet build 001_WebApplication1/src/WebApplication1 || exit 1
 site=$PWD/001_WebApplication1/src/WebApplication1
 trap 'kill $(jobs -p) 2>/dev/null' EXIT

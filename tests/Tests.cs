@@ -98,6 +98,7 @@ namespace Tests
             Assert.Equal("File Uploaded Successfully!", Post("UploadFiles.ashx", "multipart/form-data; boundary=b", strBody + "--b--\r\n"));
             foreach (string strName in astrNames)
                 Assert.Equal(strName, File.ReadAllText(_strSiteDir + "uploads/" + strName));
+            Assert.Throws<WebException>(() => new WebClient().DownloadString(strSite + "uploads/" + astrNames[1]));
         }
 
         [Fact]
@@ -119,7 +120,7 @@ namespace Tests
         [Fact]
         public void FailsOnMissingInputOrUnknownType()
         {
-            Assert.Equal("{\"d\":\"Convert Image Failed\"}", ConvertImageFile("never uploaded.png", "PNG"));
+            Assert.Equal("{\"d\":\"Convert Image Failed\"}", ConvertImageFile("../output/" + Path.GetFileName(Output("PNG")), "PNG"));
             Assert.Equal("{\"d\":\"Convert Image Failed\"}", ConvertImageFile("sample1.png", "XYZ"));
         }
 

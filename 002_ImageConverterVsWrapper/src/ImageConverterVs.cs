@@ -192,11 +192,18 @@ namespace ImageConverterVsWrapper
 			// A new wrapper is opened for every call and closed before returning, so no document
 			// stays open between calls.
 			DocumentWrapper documentWrapper = new DocumentWrapper();
-			documentWrapper.open(strPDFfileName);
-			// Read the count before close, because the wrapper is closed right after and nothing
-			// is read from it past this point.
-			int pageCount = documentWrapper.PageCount;
-			documentWrapper.close();
+			int pageCount;
+			try
+			{
+				documentWrapper.open(strPDFfileName);
+				// Read the count before close, because the wrapper is closed right after and nothing
+				// is read from it past this point.
+				pageCount = documentWrapper.PageCount;
+			}
+			finally
+			{
+				documentWrapper.close();
+			}
 			return pageCount;
 		}
 

@@ -5,9 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 
-/// <summary>
-/// The handle to the converter object: the licence key and the overlays drawn at the next conversion.
-/// </summary>
+// The handle to the converter object: the licence key and the overlays drawn at the next conversion.
 internal class e : IDisposable
 {
 	public int iLicenseKey;
@@ -27,9 +25,7 @@ internal class e : IDisposable
 	}
 }
 
-/// <summary>
-/// The converter's functions: ImageMagick's convert does the work, Ghostscript reads PDF and img2pdf writes it.
-/// </summary>
+// The converter's functions: ImageMagick's convert does the work, Ghostscript reads PDF and img2pdf writes it.
 internal static class Module1
 {
 	public static int ig(e image)

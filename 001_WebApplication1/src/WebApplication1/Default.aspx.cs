@@ -45,7 +45,7 @@ namespace WebApplication1
                 //We need to use image converter wrapper due to special character path 
                 ImageConverterVsWrapper.ImageConverterVs objImageConverter = new ImageConverterVsWrapper.ImageConverterVs();
                 string strServerPOutputFile = HttpContext.Current.Server.MapPath("~/output/" + strOutputFile);
-                string strServerPInputFile = HttpContext.Current.Server.MapPath("~/uploads/" + strInputFile);
+                string strServerPInputFile = HttpContext.Current.Server.MapPath("~/uploads/" + System.IO.Path.GetFileName(strInputFile));
                 string strOverlayImage1 = HttpContext.Current.Server.MapPath("~/uploads/sample1.png");
                 string strOverlayImage2 = HttpContext.Current.Server.MapPath("~/uploads/sample2.png");
 
@@ -85,6 +85,7 @@ namespace WebApplication1
                     bRet = objImageConverter.ConvertToImage(strServerPInputFile, strServerPOutputFile);
                 else
                     bRet = objImageConverter.ConvertToImage(strServerPInputFile, strServerPOutputFile, iResizeWidth, iResizeHeight);
+                objImageConverter.Dispose();
 
                 if (bRet == true)
                     return strOutputFile;
