@@ -64,7 +64,7 @@ namespace Tests
     {
         private const string strSite = "http://127.0.0.1:8080/";
 
-        private static readonly string _strSiteDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../001_WebApplication1/src/WebApplication1/");
+        private static readonly string _strSiteDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../src/WebApplication1/");
 
         private static string Post(string strPath, string strContentType, string strBody)
         {
