@@ -10,7 +10,7 @@ namespace ImageConverterVsWrapper
 	{
 		private bool _bPDFEnableZipCompression;
 
-		private double _iPDFScale;
+		private double _dPDFScale;
 
 		private int _iPDFStartPage;
 
@@ -80,11 +80,11 @@ namespace ImageConverterVsWrapper
 		{
 			get
 			{
-				return _iPDFScale;
+				return _dPDFScale;
 			}
 			set
 			{
-				_iPDFScale = value;
+				_dPDFScale = value;
 			}
 		}
 
@@ -220,7 +220,7 @@ namespace ImageConverterVsWrapper
 
 		public unsafe bool ConvertToImage(string strInputFile, string strOutputFile, int iWidth = 0, int iHeight = 0)
 		{
-			return Module1.Convert(_image.op_MemberSelection(), strInputFile, strOutputFile, iWidth, iHeight, _iPDFScale, _iPDFStartPage, _iPDFEndPage, _strPDFPassword, _bPDFEnableZipCompression,
+			return Module1.Convert(_image.op_MemberSelection(), strInputFile, strOutputFile, iWidth, iHeight, _dPDFScale, _iPDFStartPage, _iPDFEndPage, _strPDFPassword, _bPDFEnableZipCompression,
 				new[] { "--title", _strPDFTitle, "--author", _strPDFAuthor, "--subject", _strPDFSubject, "--keywords", _strPDFKeywords, "--creator", _strPDFCreator, "--producer", _strPDFProducer });
 		}
 
