@@ -248,7 +248,7 @@ namespace ImageConverterVsWrapper
 			// touched.
 			if (disposing)
 			{
-				((IDisposable)_image).Dispose();
+				_image.Dispose();
 			}
 		}
 
