@@ -210,17 +210,17 @@ namespace ImageConverterVsWrapper
 		// The shorter forms mean no background, upright and regular.
 		public void AddText(string strText, int x, int y, string strFontName, int iFontSize, int iRed, int iGreen, int iBlue, int iBackRed, int iBackGreen, int iBackBlue, bool bBackground = false, double dTransparency = 0, double dAngle = 0, bool bBold = false, bool bItalic = false, bool bUnderline = false)
 		{
-			Module1.AddText(_image.op_MemberSelection(), strText, x, y, strFontName, iFontSize, iRed, iGreen, iBlue, iBackRed, iBackGreen, iBackBlue, bBackground, dTransparency, dAngle, bBold, bItalic, bUnderline);
+			Module1.AddText(_image, strText, x, y, strFontName, iFontSize, iRed, iGreen, iBlue, iBackRed, iBackGreen, iBackBlue, bBackground, dTransparency, dAngle, bBold, bItalic, bUnderline);
 		}
 
 		public void AddImage(string strImageFile, int x, int y, int iWidth = 0, int iHeight = 0)
 		{
-			Module1.AddImage(_image.op_MemberSelection(), strImageFile, x, y, iWidth, iHeight);
+			Module1.AddImage(_image, strImageFile, x, y, iWidth, iHeight);
 		}
 
 		public bool ConvertToImage(string strInputFile, string strOutputFile, int iWidth = 0, int iHeight = 0)
 		{
-			return Module1.Convert(_image.op_MemberSelection(), strInputFile, strOutputFile, iWidth, iHeight, _dPDFScale, _iPDFStartPage, _iPDFEndPage, _strPDFPassword, _bPDFEnableZipCompression,
+			return Module1.Convert(_image, strInputFile, strOutputFile, iWidth, iHeight, _dPDFScale, _iPDFStartPage, _iPDFEndPage, _strPDFPassword, _bPDFEnableZipCompression,
 				new[] { "--title", _strPDFTitle, "--author", _strPDFAuthor, "--subject", _strPDFSubject, "--keywords", _strPDFKeywords, "--creator", _strPDFCreator, "--producer", _strPDFProducer });
 		}
 
@@ -229,12 +229,12 @@ namespace ImageConverterVsWrapper
 		/// </summary>
 		public void ClearAllText()
 		{
-			Module1.ij(_image.op_MemberSelection());
+			Module1.ij(_image);
 		}
 
 		public void ClearAllImage()
 		{
-			Module1.ii(_image.op_MemberSelection());
+			Module1.ii(_image);
 		}
 
 		public void jh()
