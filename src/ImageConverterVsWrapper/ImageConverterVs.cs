@@ -1,6 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
-using System.Runtime.ExceptionServices;
 using PDFWrapper;
 
 
@@ -174,13 +172,10 @@ namespace ImageConverterVsWrapper
 
 		public bool PDFEnableZipCompression
 		{
-			// The bool crosses the native boundary as one byte.
-			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
 				return _bPDFEnableZipCompression;
 			}
-			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
 				_bPDFEnableZipCompression = value;
@@ -241,8 +236,7 @@ namespace ImageConverterVsWrapper
 		{
 		}
 
-		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 			// _image is released only on an explicit Dispose; with disposing false nothing is
 			// touched.
